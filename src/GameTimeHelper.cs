@@ -3,7 +3,6 @@ using BepInEx.Unity.IL2CPP;
 using Server.Shared.State;
 using UnityEngine;
 using UnityEngine.AzureSky;
-using UnityEngine.UI;
 using TMPro;
 
 /// <summary>

@@ -206,6 +206,7 @@ namespace HospitalFixMod
 
         public override void Load()
         {
+            Instance = this;
             ModLog.LogPrefix = ModInfo.LOG_PREFIX;
             ModLog.Init();
 
