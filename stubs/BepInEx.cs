@@ -16,29 +16,17 @@ namespace BepInEx
     public class BepInPlugin : Attribute
     {
         /// <summary>
-        /// Creates the attribute.
+        /// Creates the attribute; the loader's stand-in uses only the GUID.
         /// </summary>
         public BepInPlugin(string GUID, string Name, string Version)
         {
             this.GUID = GUID;
-            this.Name = Name;
-            this.Version = Version;
         }
 
         /// <summary>
         /// The plugin's unique identifier, which also names its config file.
         /// </summary>
         public string GUID { get; }
-
-        /// <summary>
-        /// The plugin's name.
-        /// </summary>
-        public string Name { get; }
-
-        /// <summary>
-        /// The plugin's version.
-        /// </summary>
-        public string Version { get; }
     }
 }
 
@@ -171,18 +159,15 @@ namespace BepInEx.Logging
     /// </summary>
     public class ManualLogSource
     {
+        private readonly string _sourceName;
+
         /// <summary>
         /// Creates the source.
         /// </summary>
         public ManualLogSource(string sourceName)
         {
-            SourceName = sourceName;
+            _sourceName = sourceName;
         }
-
-        /// <summary>
-        /// The source's name.
-        /// </summary>
-        public string SourceName { get; }
 
         /// <summary>
         /// Logs at the Info level.
@@ -206,7 +191,7 @@ namespace BepInEx.Logging
 
         private void Write(string level, object data)
         {
-            Console.WriteLine($"[{level}:{SourceName}] {data}");
+            Console.WriteLine($"[{level}:{_sourceName}] {data}");
         }
     }
 }

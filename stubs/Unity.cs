@@ -47,19 +47,12 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A part attached to a game object.
-    /// </summary>
-    public class Component
-    {
-    }
-
-    /// <summary>
     /// An object of the scene, found by its path from the scene's root.
     /// </summary>
     public class GameObject
     {
         private static readonly Dictionary<string, GameObject> Scene = new Dictionary<string, GameObject>();
-        private readonly List<Component> _components = new List<Component>();
+        private readonly List<object> _components = new List<object>();
 
         /// <summary>
         /// Places a new object in the scene at <paramref name="path"/>, in place of any there.
@@ -77,7 +70,7 @@ namespace UnityEngine
         /// <summary>
         /// Attaches a new component of type <typeparamref name="T"/>.
         /// </summary>
-        public T AddComponent<T>() where T : Component, new()
+        public T AddComponent<T>() where T : class, new()
         {
             var component = new T();
             _components.Add(component);
@@ -87,7 +80,7 @@ namespace UnityEngine
         /// <summary>
         /// The first attached component of type <typeparamref name="T"/>, or null.
         /// </summary>
-        public T GetComponent<T>() where T : Component => _components.Find(c => c is T) as T;
+        public T GetComponent<T>() where T : class => _components.Find(c => c is T) as T;
     }
 }
 
@@ -96,7 +89,7 @@ namespace TMPro
     /// <summary>
     /// A text label.
     /// </summary>
-    public class TMP_Text : UnityEngine.Component
+    public class TMP_Text
     {
         /// <summary>
         /// The label's text.
