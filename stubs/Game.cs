@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Il2CppInterop.Runtime.InteropTypes;
+using Script.LevelApplication.SaveGame;
 using Script.Players.Construction;
 using Script.Players.Construction.Bonuses;
 using Script.Players.Construction.Buildings;
@@ -110,7 +111,7 @@ namespace Server.Shared.State
         /// <summary>
         /// The bonuses the level gives, of several kinds.
         /// </summary>
-        public List<BuildingBonus> Bonuses { get; set; } = new List<BuildingBonus>();
+        public List<BuildingBonus> Bonuses { get; } = new List<BuildingBonus>();
     }
 }
 
@@ -202,7 +203,7 @@ namespace Script.LevelApplication.LoadGame
         /// Loads <paramref name="save"/>.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void LoadSave(Script.LevelApplication.SaveGame.SaveData save)
+        public void LoadSave(SaveData save)
         {
         }
     }
