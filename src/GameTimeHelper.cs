@@ -30,10 +30,9 @@ public static class GameTimeHelper
             var dayText = dayObj.GetComponent<TMP_Text>();
             if (dayText == null || string.IsNullOrWhiteSpace(dayText.text)) return;
 
-            string text = dayText.text;
             // Відфільтровуємо лише цифри (наприклад, "Day 36" -> "36")
             string digitsOnly = string.Empty;
-            foreach (char c in text)
+            foreach (char c in dayText.text)
             {
                 // Every digit in the label is kept, in order, so "Day 36" becomes "36" and text
                 // with two numbers would join them.

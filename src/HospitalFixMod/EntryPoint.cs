@@ -132,8 +132,7 @@ namespace HospitalFixMod
                 {
                     // Wraps the same native object as HospitalSettings so its bed count can be
                     // read.
-                    var hospitalBonus = new HospitalSettings(bonus.Pointer);
-                    return hospitalBonus.NumberOfHospitalBeds;
+                    return new HospitalSettings(bonus.Pointer).NumberOfHospitalBeds;
                 }
             }
 
